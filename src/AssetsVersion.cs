@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.IO;
+using System.Xml;
 using System.Collections.Generic;
 
 public class VersionData
@@ -106,8 +107,25 @@ public class AssetsVersion
 
 	public Dictionary<string,VersionData> SetVersion(string xmlStr)
 	{
-		// Replaces any earlier table.
+		// Replaces any earlier table. One element per asset under the root, with name, md5, size
+		// and version attributes; the name is the relative path.
 		dictVersion=new Dictionary<string, VersionData>();
+		XmlDocument doc=new XmlDocument();
+		doc.LoadXml(xmlStr);
+		foreach(XmlNode node in doc.DocumentElement.ChildNodes)
+		{
+			XmlElement element=node as XmlElement;
+			if(element==null)
+			{
+				continue;
+			}
+			VersionData data=new VersionData();
+			data.name=element.GetAttribute("name");
+			data.md5=element.GetAttribute("md5");
+			uint.TryParse(element.GetAttribute("size"),out data.size);
+			int.TryParse(element.GetAttribute("version"),out data.version);
+			dictVersion[data.name]=data;
+		}
 
 		return dictVersion;
 	}

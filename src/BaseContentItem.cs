@@ -78,9 +78,8 @@ public class BaseContentItem : MonoBehaviour
     }
     void Awake()
     {
-        // The flip button is wired through onPress, and OnRevert toggles on every call whatever
-        // bState is.
-        UIEventListener.Get(m_scaleBtnObj).onPress = OnRevert;
+        // The flip button is wired through onClick, so each tap toggles the flip once.
+        UIEventListener.Get(m_scaleBtnObj).onClick = go => OnRevert(go, false);
     }
 
     void OnDestory()

@@ -11,6 +11,7 @@ public class InterfaceIphone : MonoBehaviour {
     extern static private void _IOSThirdSavePhotos(string strPath, string strFileName);
     static public void IOSThirdSavePhotos(string strPath, string strFileName)
     {
+        _IOSThirdSavePhotos(strPath, strFileName);
     }
 
 
@@ -19,6 +20,7 @@ public class InterfaceIphone : MonoBehaviour {
     extern static private void _IOSThirdShareSDKShareProcess(string strPath,string strTitle);
     static public void IOSThirdShareSDKShareProcess(string strPath, string strTitle)
     {
+        _IOSThirdShareSDKShareProcess(strPath, strTitle);
     }
 
     //信息弹窗
@@ -26,11 +28,13 @@ public class InterfaceIphone : MonoBehaviour {
     extern static private void _ShowOkayAlter(string strTitle, string strMessage);
     static public void ShowOkayAlter(string strTitle, string strMessage)
     {
+        _ShowOkayAlter(strTitle, strMessage);
     }
 
     [DllImport("__Internal")]
     extern static private void _ShowOkayCancelAlter(string strTitle, string strMessage, string strCallback);
     static public void ShowOkayCancelAlter(string strTitle, string strMessage, string strCallback)
     {
+        _ShowOkayCancelAlter(strTitle, strMessage, strCallback);
     }
 }
