@@ -248,7 +248,7 @@ public class GameHost
                 {
                     throw new FormatException();
                 }
-                foreach (SwipeRecognizer recognizer in UnityEngine.Object.FindObjectsOfType<SwipeRecognizer>())
+                foreach (SwipeRecognizer recognizer in Resources.FindObjectsOfTypeAll<SwipeRecognizer>())
                 {
                     recognizer.Feed(new Vector2(w[1] == "left" ? -300f : 300f, 0f));
                 }
@@ -331,8 +331,8 @@ public class GameHost
 
     private static bool Pending()
     {
-        List<Behaviour> moving = new List<Behaviour>(UnityEngine.Object.FindObjectsOfType<TweenAlpha>());
-        moving.AddRange(UnityEngine.Object.FindObjectsOfType<SpringPanel>());
+        List<Behaviour> moving = new List<Behaviour>(Resources.FindObjectsOfTypeAll<TweenAlpha>());
+        moving.AddRange(Resources.FindObjectsOfTypeAll<SpringPanel>());
         return PlayerLoop.coroutineCount > 0 || moving.Exists(b => b.enabled && b.gameObject.activeInHierarchy);
     }
 
@@ -342,7 +342,7 @@ public class GameHost
     public static List<GameObject> Objects()
     {
         List<GameObject> objects = new List<GameObject>();
-        foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
+        foreach (Transform t in Resources.FindObjectsOfTypeAll<Transform>())
         {
             if (t.parent == null)
             {

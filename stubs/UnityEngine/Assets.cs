@@ -11,7 +11,6 @@ namespace UnityEngine
     public enum RuntimePlatform
     {
         OSXPlayer = 1,
-        WindowsPlayer = 2,
         OSXWebPlayer = 3,
         WindowsWebPlayer = 5,
         IPhonePlayer = 8,
@@ -197,6 +196,19 @@ namespace UnityEngine
 
         public static void UnloadUnusedAssets()
         {
+        }
+
+        /// <summary>
+        /// Every live component of that type, inactive ones too.
+        /// </summary>
+        public static T[] FindObjectsOfTypeAll<T>() where T : Component
+        {
+            List<T> found = new List<T>();
+            foreach (GameObject go in GameObject.s_all)
+            {
+                found.AddRange(go.GetComponents<T>());
+            }
+            return found.ToArray();
         }
     }
 }

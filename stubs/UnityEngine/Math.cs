@@ -34,21 +34,6 @@ namespace UnityEngine
         {
             return !(a == b);
         }
-
-        public override bool Equals(object other)
-        {
-            return other is Vector2 && this == (Vector2)other;
-        }
-
-        public override int GetHashCode()
-        {
-            return x.GetHashCode() ^ (y.GetHashCode() << 2);
-        }
-
-        public override string ToString()
-        {
-            return string.Format("({0:0.##}, {1:0.##})", x, y);
-        }
     }
 
     [Serializable]
@@ -88,11 +73,6 @@ namespace UnityEngine
         public static Vector3 operator *(float d, Vector3 a)
         {
             return new Vector3(a.x * d, a.y * d, a.z * d);
-        }
-
-        public static Vector3 operator *(Vector3 a, float d)
-        {
-            return d * a;
         }
 
         public float magnitude
@@ -147,21 +127,6 @@ namespace UnityEngine
         public static bool operator !=(Rect a, Rect b)
         {
             return !(a == b);
-        }
-
-        public override bool Equals(object other)
-        {
-            return other is Rect && this == (Rect)other;
-        }
-
-        public override int GetHashCode()
-        {
-            return x.GetHashCode() ^ y.GetHashCode() ^ width.GetHashCode() ^ height.GetHashCode();
-        }
-
-        public override string ToString()
-        {
-            return string.Format("(x:{0:0.##}, y:{1:0.##}, width:{2:0.##}, height:{3:0.##})", x, y, width, height);
         }
     }
 }

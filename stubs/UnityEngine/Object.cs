@@ -69,16 +69,6 @@ namespace UnityEngine
             m_destroyed = true;
         }
 
-        public static T[] FindObjectsOfType<T>() where T : Component
-        {
-            List<T> found = new List<T>();
-            foreach (GameObject go in GameObject.s_all.ToArray())
-            {
-                found.AddRange(go.GetComponents<T>());
-            }
-            return found.ToArray();
-        }
-
         /// <summary>
         /// Clones a GameObject, or the GameObject of a component, with its children and components.
         /// </summary>
