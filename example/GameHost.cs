@@ -50,8 +50,9 @@ public class GameHost
         Set(spriteItem, "m_iconSp", iconSprite.AddComponent<UISprite>(), "m_bg", Button(iconSprite, new EventDelegate(spriteItem, "OnItemClick")));
         GameObject iconTexture = Child("IconTexture", null, false);
         BaseIconItem textureItem = iconTexture.AddComponent<BaseIconItem>();
-        Set(textureItem, "m_texture", Widget<UITexture>("Texture", iconTexture.transform, 100, 100), "m_bg", Button(iconTexture, new EventDelegate(textureItem, "OnItemClick")));
-        ((UITexture)Field(textureItem, "m_texture")).gameObject.SetActive(false);
+        UITexture iconPicture = Widget<UITexture>("Texture", iconTexture.transform, 100, 100);
+        iconPicture.gameObject.SetActive(false);
+        Set(textureItem, "m_texture", iconPicture, "m_bg", Button(iconTexture, new EventDelegate(textureItem, "OnItemClick")));
 
         GameObject tabCommon = Child("TabCommon", null, false);
         BaseItemList[] lists = new BaseItemList[]
@@ -175,11 +176,6 @@ public class GameHost
             field = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
         }
         return field;
-    }
-
-    private static object Field(object target, string name)
-    {
-        return FindField(target, name).GetValue(target);
     }
 
     /// <summary>

@@ -149,12 +149,7 @@ namespace UnityEngine
             }
             foreach (Component c in m_components.ToArray())
             {
-                MonoBehaviour mb = c as MonoBehaviour;
-                if (mb != null && mb.m_awoken && !mb.m_destroyed)
-                {
-                    PlayerLoop.Invoke(mb, "OnDestroy");
-                }
-                c.m_destroyed = true;
+                c.OnDestroyed();
             }
             m_transform.parent = null;
             s_all.Remove(this);

@@ -72,12 +72,10 @@ namespace UnityEngine
         /// </summary>
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
         {
-            for (int y = destY; y < Math.Min(height, destY + (int)source.height); y++)
+            int columns = Math.Min(width, destX + (int)source.width) - destX;
+            for (int y = destY; y < Math.Min(height, destY + (int)source.height) && columns > 0; y++)
             {
-                for (int x = destX; x < Math.Min(width, destX + (int)source.width); x++)
-                {
-                    Array.Clear(m_pixels, (y * width + x) * 4, 4);
-                }
+                Array.Clear(m_pixels, (y * width + destX) * 4, columns * 4);
             }
         }
 
