@@ -213,7 +213,7 @@ public class AssetsMgr : MonoBehaviour {
 			// A non-null entry is never replaced.
 			return;
 		}
-		loadedAssets.Add(relativePath,asset);
+		loadedAssets[relativePath]=asset;
 	}
 
 	public void RemoveAsset(string key,bool isRelativePath=true)
@@ -255,8 +255,8 @@ public class AssetsMgr : MonoBehaviour {
 
         foreach (string key in keys)
         {
-            // Textures stay while their use count is positive. Every other entry, bundles
-            // included, is dropped without Unload.
+            // Textures stay while their use count is positive. Every other entry is dropped, and a
+            // bundle is unloaded first, keeping what was loaded from it.
             if (loadedAssets[key] != null && loadedAssets[key] is Texture2D)
             {
                 int count = 0;
@@ -269,6 +269,10 @@ public class AssetsMgr : MonoBehaviour {
             }
             else
             {
+                if (loadedAssets[key] is AssetBundle)
+                {
+                    (loadedAssets[key] as AssetBundle).Unload(false);
+                }
                 loadedAssets.Remove(key);
             }
         }

@@ -42,7 +42,7 @@ public class BaseContentItem : MonoBehaviour
     bool revert;
     /// <summary>
     /// A pinch delta is multiplied by 0.02, so a delta of 50 adds 1.0 to scale. Drag deltas are
-    /// multiplied by 2.5. Pinch scale is clamped to 0.4..2.0.
+    /// multiplied by 2.5. Pinch and handle scale are clamped to 0.4..2.0.
     /// </summary>
     public float pinchScaleFactor = 0.02f;
     public float dragFactor = 2.5f;
@@ -82,7 +82,7 @@ public class BaseContentItem : MonoBehaviour
         UIEventListener.Get(m_scaleBtnObj).onClick = go => OnRevert(go, false);
     }
 
-    void OnDestory()
+    void OnDestroy()
     {
         contentTexture.mainTexture = null;
     }
@@ -390,6 +390,7 @@ public class BaseContentItem : MonoBehaviour
                 }
                 m_ve2 = gesture.Position;
                 contentTf.localScale += tempT * pinchScaleFactor * Vector3.one;
+                LimitScale(contentTf);
             }
         }
         else
@@ -407,6 +408,10 @@ public class BaseContentItem : MonoBehaviour
         if (tf.localScale.x >= maxScale)
         {
             tf.localScale = maxScale * Vector3.one;
+        }
+        else if (tf.localScale.x <= minScale)
+        {
+            tf.localScale = minScale * Vector3.one;
         }
     }
 }

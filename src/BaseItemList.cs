@@ -150,9 +150,14 @@ public class BaseItemList : MonoBehaviour
                 AssetsMgr.Instance.LoadAssets(key,false,true);
             }
             else {
-               
-
+                m_pathList.Add(key, itemDataList[i]);
+                OnLoadComplete(key, null);
             }
+        }
+        // With every texture cached no load runs, so the completion call comes from here.
+        if (m_pathList.Count == 0)
+        {
+            OnLoadComplete(null, null);
         }
     }
 
@@ -166,12 +171,16 @@ public class BaseItemList : MonoBehaviour
             m_pathList.TryGetValue(url, out itemData);
             if (itemData != null)
             {
-                if (www != null && www.error == null)
+                // A null WWW means that the texture is cached already.
+                if (www == null || www.error == null)
                 {
-                    Texture2D tmpTexture = (Texture2D)www.assetBundle.LoadAsset(itemData.icon, typeof(Texture2D));
+                    Texture2D tmpTexture = www == null ? AssetsMgr.Instance.GetAsset<Texture2D>(url) : (Texture2D)www.assetBundle.LoadAsset(itemData.icon, typeof(Texture2D));
                     // The texture is loaded from the bundle before Unload(false), which keeps
                     // loaded assets alive.
-                    www.assetBundle.Unload(false);
+                    if (www != null)
+                    {
+                        www.assetBundle.Unload(false);
+                    }
                     GameObject item = GameObject.Instantiate(objPrefabTexture) as GameObject;
                     item.SetActive(true);
                     item.transform.parent = m_grid.transform;

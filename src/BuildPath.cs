@@ -4,7 +4,7 @@ public class BuildPath
 {
     public static string Platform = "Android";
     public static string HttpPath = "file://" + Application.dataPath + "/AssetsOutput/";   //Just for url
-    public static string LocalPath = "jar:file://" + Application.dataPath + "/!/assets/"; //Just for url
+    public static string LocalPath = "jar:file://" + Application.dataPath + "!/assets/"; //Just for url
     /// <summary>
     /// Built once when the class loads, from Platform's initial value, so later changes to Platform
     /// do not reach this path.

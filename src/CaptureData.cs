@@ -62,6 +62,7 @@ public class CaptureData {
         {
             capturedata.m_StartCallback = startCallback;
             capturedata.m_EndCallback = endCallback;
+            capturedata.m_bInProc = true;
             capturedata.m_screenShot.StartCoroutine(capturedata.ToCapture());
         }
     }

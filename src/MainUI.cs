@@ -140,10 +140,9 @@ public class MainUI :  MonoBehaviour
     }
 
     /// <summary>
-    /// Unsubscribes from item clicks; Unity does not call this method by itself because of its
-    /// name.
+    /// Unsubscribes from item clicks when the screen is destroyed.
     /// </summary>
-    private void Destory()
+    private void OnDestroy()
     {
         CommonSystem.instance().onItemClick -= OnItemClick;
         m_currentSelectItemListObj = null;
@@ -286,7 +285,7 @@ public class MainUI :  MonoBehaviour
         {
             // Clicking the open list again toggles it and the shared tab panel together; any other
             // list opens them.
-            if (m_currentSelectItemListObj.gameObject == go)
+            if (m_currentSelectItemListObj != null && m_currentSelectItemListObj.gameObject == go)
             {
                 tabCommonObj.SetActive(!go.activeSelf);
                 go.SetActive(!go.activeSelf);
@@ -344,9 +343,6 @@ public class MainUI :  MonoBehaviour
     public void OnScreenShotClick()
     {
         m_isSaveToPhoto = true;
-        // Clearing the change flag means the "new" prompt afterwards uses the shorter message
-        // without the unsaved warning.
-        content.m_isChange = false;
         CaptureData.ReleaseImage();
         content.HideBtn();
         menuObj.gameObject.SetActive(false);
@@ -431,6 +427,9 @@ public class MainUI :  MonoBehaviour
                     System.IO.Directory.CreateDirectory(CaptureData.capturedata.m_absoluteParentPath);
                 }
                 System.IO.File.WriteAllBytes(strFileTempPath, CaptureData.capturedata.m_texture.EncodeToPNG());
+                // Clearing the change flag once the file is written means the "new" prompt afterwards
+                // uses the shorter message without the unsaved warning.
+                content.m_isChange = false;
                 using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
                 {
                     using (AndroidJavaObject jo1 = jc.GetStatic<AndroidJavaObject>("currentActivity"))

@@ -89,7 +89,7 @@ public class ScreenShot : MonoBehaviour
         //开启摄像组件
         m_camera.enabled = true;
         // The camera is enabled here and stays enabled after capture.
-        CaptureCamera(m_camera, new Rect(0, 0, m_width, m_height));
+        Destroy(CaptureCamera(m_camera, new Rect(0, 0, m_width, m_height)));
 
         obj.SetActive(true);
     }

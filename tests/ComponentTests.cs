@@ -105,6 +105,8 @@ public class ComponentTests
         mgr.SetAsset("once", once);
         mgr.SetAsset("unused", new Texture2D(2, 2));
         mgr.SetAsset("other", "not a texture");
+        AssetBundle bundle = new WWW(BuildPath.PlatformPath + BuildPath.OtherFolder + "beijingicon001.assetBundles").assetBundle;
+        mgr.SetAsset("bundle", bundle);
         mgr.AddTextureUseCount(used);
         mgr.AddTextureUseCount(used);
         mgr.RemoveTextureUseCount(used);
@@ -115,6 +117,7 @@ public class ComponentTests
         Assert.Same(once, mgr.GetAsset<Texture2D>("once"));
         Assert.Null(mgr.GetAsset<Texture2D>("unused"));
         Assert.Null(mgr.GetAsset<string>("other"));
+        Assert.True(bundle == null);
 
         mgr.RemoveTextureUseCount(used);
         mgr.RemoveAssetsByUnUse();
@@ -216,6 +219,7 @@ public class ComponentTests
         GameHost host = TestGame.Start();
         int ended = 0;
         CaptureData.CaptureImage(null, data => ended++);
+        CaptureData.CaptureImage(null, data => ended += 10);
         LateCapture late = new GameObject("Late").AddComponent<LateCapture>();
         host.RunUntilIdle();
         Assert.Equal(0, late.started);

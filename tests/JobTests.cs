@@ -82,6 +82,16 @@ public class JobTests
             Assert.Equal(200f * i, grid.GetChild(i).localPosition.x);
         }
         Assert.Equal(new string[] { "beijingicon001", "beijingicon002", "beijingicon003" }, names);
+
+        host = TestGame.Start();
+        for (int i = 1; i <= 3; i++)
+        {
+            AssetsMgr.Instance.SetAsset(BuildPath.OtherFolder + "beijingicon00" + i + ".assetBundles", new Texture2D(2, 2));
+        }
+        TestGame.Run(host, "click TabBg");
+        grid = GameHost.Find("BGItemList").transform.GetChild(0);
+        Assert.True(grid.gameObject.activeInHierarchy && !GameHost.Find("Loading").activeSelf);
+        Assert.Equal(3, grid.childCount);
     }
 
     [Theory]
@@ -123,6 +133,10 @@ public class JobTests
         Assert.Null(AssetsMgr.Instance.GetAsset<Texture2D>("unused"));
         TestGame.Run(host, "click TabRole");
         Assert.False(tabCommon.activeSelf || roleList.activeSelf);
+
+        host = TestGame.Start();
+        Assert.DoesNotContain("Exception", TestGame.Run(host, "click TabRole"));
+        Assert.True(GameHost.Find("TabCommon").activeSelf && GameHost.Find("RoleItemList").activeSelf);
     }
 
     [Fact]
@@ -172,6 +186,8 @@ public class JobTests
         Assert.Equal(0.4f, inner.localScale.x, 3);
         TestGame.Run(host, "scale Sticker(Clone) 100 0 130 40");
         Assert.Equal(1.4f, inner.localScale.x, 3);
+        TestGame.Run(host, "scale Sticker(Clone) 130 40 1 1");
+        Assert.Equal(0.4f, inner.localScale.x, 3);
         TestGame.Run(host, "twist Sticker(Clone) 30", "drag Sticker(Clone) 10 -4");
         Assert.Equal(30f, inner.localEulerAngles.z);
         Assert.Equal(30f, GameHost.Find("Remove").transform.localEulerAngles.z);

@@ -29,8 +29,6 @@ public static class TestGame
     public static GameHost Start(bool guideSeen = true)
     {
         GameHost host = new GameHost(PlayerFolder, SaveFolder);
-        // The last scene's MainUI stays subscribed: its Destory is never called.
-        CommonSystem.instance().onItemClick = null;
         PlayerSetting.GuideTabPage = guideSeen;
         host.Start();
         return host;

@@ -79,14 +79,15 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// file://PATH is PATH; jar:file://PACKAGE!/ENTRY is ENTRY inside the unpacked package.
+        /// file://PATH is PATH; jar:file://PACKAGE!/ENTRY is ENTRY inside the unpacked package. A
+        /// package is a file, so one whose name ends in / is none.
         /// </summary>
         private static string LocalPath(string url)
         {
             if (url.StartsWith("jar:file://"))
             {
                 int bang = url.IndexOf('!');
-                return bang < 0 ? null : Path.Combine(url.Substring(11, bang - 11), url.Substring(bang + 1).TrimStart('/'));
+                return bang < 0 || url[bang - 1] == '/' ? null : Path.Combine(url.Substring(11, bang - 11), url.Substring(bang + 1).TrimStart('/'));
             }
             return url.StartsWith("file://") ? url.Substring(7) : null;
         }
