@@ -77,7 +77,6 @@ public class CaptureData {
 
         // One frame passes after the start callback, so its changes are on screen before capture.
         yield return null;
-        m_bInProc = true;
         // The name has one-second resolution, so two captures in the same second produce the same
         // file name.
         m_fileName = "VELVEREN_" + System.DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".png";
