@@ -58,19 +58,19 @@ public class BaseIconItem : MonoBehaviour
             {
                 m_texture.MakePixelPerfect();
                 int tmpWidth = 200;
-                int tmpHeigth = 200;
+                int tmpHeight = 200;
                 int per_x = texture.width;
                 int per_y = texture.height;
                 if (per_x > per_y)
                 {
-                    tmpHeigth = 200 * per_y / per_x;
+                    tmpHeight = 200 * per_y / per_x;
                 }
                 else
                 {
                     tmpWidth = 200 * per_x / per_y;
                 }
                 m_texture.width = tmpWidth;
-                m_texture.height = tmpHeigth;
+                m_texture.height = tmpHeight;
             }
         }
     }

@@ -125,8 +125,8 @@ public class BaseItemList : MonoBehaviour
                 item.transform.localPosition = Vector3.zero;
                 UIDragScrollView itemDrag = item.AddComponent<UIDragScrollView>();
                 itemDrag.scrollView = m_scrollView;
-                BaseIconItem itemConponet = item.GetComponent<BaseIconItem>();
-                itemConponet.m_itemData = itemDataList[i];
+                BaseIconItem itemComponent = item.GetComponent<BaseIconItem>();
+                itemComponent.m_itemData = itemDataList[i];
             }
             else
             {
@@ -188,9 +188,9 @@ public class BaseItemList : MonoBehaviour
                     item.transform.localPosition = Vector3.zero;
                     UIDragScrollView itemDrag = item.AddComponent<UIDragScrollView>();
                     itemDrag.scrollView = m_scrollView;
-                    BaseIconItem itemConponet = item.GetComponent<BaseIconItem>();
-                    itemConponet.m_itemData = itemData;
-                    itemConponet.SetTexture(tmpTexture);
+                    BaseIconItem itemComponent = item.GetComponent<BaseIconItem>();
+                    itemComponent.m_itemData = itemData;
+                    itemComponent.SetTexture(tmpTexture);
 
                 }
                 // The key is removed even after a failed download, so the item is simply left out.

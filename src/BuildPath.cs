@@ -12,5 +12,5 @@ public class BuildPath
     public static string PlatformPath = LocalPath + Platform + "/";
     public static string OtherFolder = "res/other/";
     static readonly string extensionName = ".assetBundles";
-    public static string ConfigFloder = Application.dataPath + "!/assets/";
+    public static string ConfigFolder = Application.dataPath + "!/assets/";
 }

@@ -29,7 +29,7 @@ public class Content : MonoBehaviour
     /// </summary>
     private Dictionary<string, DataNameSpace.ItemData> m_loadList = new Dictionary<string, DataNameSpace.ItemData>();
 
-    public void ChangeConent(DataNameSpace.ItemData itemData)
+    public void ChangeContent(DataNameSpace.ItemData itemData)
     {
         string key = BuildPath.OtherFolder + itemData.icon + ".assetBundles";
         m_loadList[key] = itemData;
@@ -133,7 +133,7 @@ public class Content : MonoBehaviour
         OnSelectItem(null);
     }
 
-    public void HideShowBgBoxCllider(bool bEnable)
+    public void HideShowBgBoxCollider(bool bEnable)
     {
         m_bgTexture.GetComponent<BoxCollider>().enabled = bEnable;
     }

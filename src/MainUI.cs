@@ -87,8 +87,8 @@ public class MainUI :  MonoBehaviour
     private UIPanel m_guidePanel = null;
     private UIGrid m_guideGrid = null;
     //swipe
-    private SwipeRecognizer swipRecognizer=null;
-    private int m_guideTextureWith;
+    private SwipeRecognizer swipeRecognizer=null;
+    private int m_guideTextureWidth;
     private int m_guideTextureHeight;
     //guide
     private bool m_moveEnd = true;
@@ -106,10 +106,10 @@ public class MainUI :  MonoBehaviour
         // start.
         CaptureData.capturedata.screenshot = screenShot;
         
-        m_guideTextureWith = m_guideTexture[0].width;
+        m_guideTextureWidth = m_guideTexture[0].width;
         // The width measured from the texture is overwritten, so guide paging always steps by 1280
         // units.
-        m_guideTextureWith = 1280;
+        m_guideTextureWidth = 1280;
         m_guideTextureHeight = m_guideTexture[0].height;
         m_guideGrid.cellHeight = m_guideTextureHeight;
         //Screenshot
@@ -131,8 +131,8 @@ public class MainUI :  MonoBehaviour
         }
         else
         {
-            swipRecognizer = m_guideObj.GetComponent<SwipeRecognizer>();
-            swipRecognizer.OnGesture += SwipEvent;
+            swipeRecognizer = m_guideObj.GetComponent<SwipeRecognizer>();
+            swipeRecognizer.OnGesture += SwipEvent;
             //Alway from 0 postion.
             m_guideGrid.gameObject.transform.localPosition = Vector3.zero;
             m_guideObj.SetActive(true);
@@ -178,7 +178,7 @@ public class MainUI :  MonoBehaviour
 
     public void OnItemClick(DataNameSpace.ItemData itemData)
     {
-        content.ChangeConent(itemData);
+        content.ChangeContent(itemData);
     }
 
     public void OnTabBGClick()
@@ -321,7 +321,7 @@ public class MainUI :  MonoBehaviour
             menuObj.SetActive(false);
             closePreviewObj.SetActive(true);
             content.HideBtn();
-            content.HideShowBgBoxCllider(false);
+            content.HideShowBgBoxCollider(false);
         }
     }
 
@@ -332,7 +332,7 @@ public class MainUI :  MonoBehaviour
             closePreviewObj.SetActive(false);
             menuObj.SetActive(true);
             content.HideBtn();
-            content.HideShowBgBoxCllider(true);
+            content.HideShowBgBoxCollider(true);
         }
     }
 
@@ -480,7 +480,7 @@ public class MainUI :  MonoBehaviour
 
     public void SwipEvent( SwipeGesture gesture)
     {
-        FingerGestures.SwipeDirection finderSwipeDirection = gesture.Direction;
+        FingerGestures.SwipeDirection swipeDirection = gesture.Direction;
 
         // Once the index has moved past the last page, further swipes are ignored.
         if (m_GuideIndex >= m_guideTexture.Length)
@@ -490,12 +490,12 @@ public class MainUI :  MonoBehaviour
 
         // A left swipe moves to the next page and a right swipe to the previous one; other
         // directions are ignored.
-        if (finderSwipeDirection == FingerGestures.SwipeDirection.Left)
+        if (swipeDirection == FingerGestures.SwipeDirection.Left)
         {
             m_moveForward = true;
             GuideMove();
         }
-        else if (finderSwipeDirection == FingerGestures.SwipeDirection.Right)
+        else if (swipeDirection == FingerGestures.SwipeDirection.Right)
         {         
             m_moveForward = false;
             GuideMove();
@@ -523,11 +523,11 @@ public class MainUI :  MonoBehaviour
         // Moving past the last page uses a wider step so the final page slides fully off screen.
         // Example: with 3 pages, index 3 gives x = -3*1380+6 = -4134.
         if (m_GuideIndex == m_guideTexture.Length) {
-            m_guideTextureWith = 1380;
+            m_guideTextureWidth = 1380;
         }
         // The target is the page offset plus a constant of 6. Example: index 2 gives x = -2*1280+6
         // = -2554.
-        Vector3 pos = new Vector3(-m_GuideIndex * m_guideTextureWith + 6, 0, 0);
+        Vector3 pos = new Vector3(-m_GuideIndex * m_guideTextureWidth + 6, 0, 0);
         if (!tmpView.canMoveHorizontally)
             pos.x = m_guidePanel.cachedTransform.localPosition.x;
         tmpView = null;
@@ -562,11 +562,11 @@ public class MainUI :  MonoBehaviour
         if (m_GuideIndex >= m_guideTexture.Length)
         {
             PlayerSetting.GuideTabPage = true;
-            if (swipRecognizer != null)
+            if (swipeRecognizer != null)
             {
-                swipRecognizer.OnGesture -= this.SwipEvent;
-                swipRecognizer.enabled = false;
-                swipRecognizer = null;
+                swipeRecognizer.OnGesture -= this.SwipEvent;
+                swipeRecognizer.enabled = false;
+                swipeRecognizer = null;
             }
             m_guideGrid = null;
             m_guidePanel = null;

@@ -26,7 +26,7 @@ public class ScreenShot : MonoBehaviour
     [SerializeField]
     private int m_height = 1920;
 
-    string m_creentScreeenShotName;
+    string m_currentScreenShotName;
 
     /// <summary>
     /// Renders the camera into a temporary RenderTexture, copies rect into a new texture and writes
@@ -58,7 +58,7 @@ public class ScreenShot : MonoBehaviour
         byte[] bytes = screenShot.EncodeToPNG();
         //获取系统相册路径  
         string path = Environment.GetFolderPath(System.Environment.SpecialFolder.MyPictures) + "/";
-        string filename = path + m_creentScreeenShotName + ".png";
+        string filename = path + m_currentScreenShotName + ".png";
         Debug.Log("ScreenShotPath:" + filename);
         //图片写入相册本地中  
         File.WriteAllBytes(filename, bytes);
@@ -74,12 +74,12 @@ public class ScreenShot : MonoBehaviour
         obj.SetActive(false);
         // obj is hidden now and shown again after capture, so it stays out of the image. The name
         // has one-second resolution, so a second save in the same second overwrites the file.
-        m_creentScreeenShotName = string.Format("ScreenShot{0}", DateTime.Now.ToString("yyyy-MM-dd HH-mm-ss"));
+        m_currentScreenShotName = string.Format("ScreenShot{0}", DateTime.Now.ToString("yyyy-MM-dd HH-mm-ss"));
         //协同截屏保存
         StartCoroutine(_Save(obj));
         // The name returns before the coroutine writes the file, which exists only after the end
         // of the frame.
-        return m_creentScreeenShotName;
+        return m_currentScreenShotName;
     }
 
     IEnumerator _Save(GameObject obj)
@@ -101,6 +101,6 @@ public class ScreenShot : MonoBehaviour
     public string GetScreenShotFullPath()
     {
         string path =  Environment.GetFolderPath(System.Environment.SpecialFolder.MyPictures) + "/";
-        return path  + m_creentScreeenShotName + ".png" ;
+        return path  + m_currentScreenShotName + ".png" ;
     }
 }

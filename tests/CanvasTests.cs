@@ -16,11 +16,11 @@ public class CanvasTests
         Content content = TestGame.Get<Content>("Content");
         string key = BuildPath.OtherFolder + "c-icon-0001.assetBundles";
         ItemData sticker = new ItemData { icon = "c-icon-0001", itemType = ItemType.rolec };
-        content.ChangeConent(sticker);
+        content.ChangeContent(sticker);
         host.RunUntilIdle();
         Texture2D cached = AssetsMgr.Instance.GetAsset<Texture2D>(key);
         Assert.NotNull(cached);
-        content.ChangeConent(sticker);
+        content.ChangeContent(sticker);
         Transform stickers = GameHost.Find("Stickers").transform;
         Assert.Equal(2, stickers.childCount);
         BaseContentItem first = stickers.GetChild(0).GetComponent<BaseContentItem>();
@@ -28,7 +28,7 @@ public class CanvasTests
         Assert.Same(cached, second.GetAssets());
 
         content.m_isChange = false;
-        content.ChangeConent(new ItemData { icon = "beijingicon404", itemType = ItemType.bg });
+        content.ChangeContent(new ItemData { icon = "beijingicon404", itemType = ItemType.bg });
         host.RunUntilIdle();
         Assert.False(content.m_isChange);
         Assert.Null(TestGame.Get<UITexture>("Background").mainTexture);
