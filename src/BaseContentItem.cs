@@ -121,26 +121,26 @@ public class BaseContentItem : MonoBehaviour
         //有黑色背景的，边框不好弄，直接获取UITexture的尺寸就进行
         //------------------------------------------------------------
         GameObject kobj = contentTexture.gameObject;
-        UIWidget kWidget = kobj.GetComponent<UIWidget>();
-        if(kWidget!=null)
+        UIWidget widget = kobj.GetComponent<UIWidget>();
+        if(widget!=null)
         {
             //设置区域如果不是默认的话
-            Vector4 dr = kWidget.drawRegion;
+            Vector4 region = widget.drawRegion;
             // A non-default drawRegion crops the widget, so the outline takes drawingDimensions.
             // Otherwise it spans the corner diagonal, e.g. (-50,-30) to (50,30) gives 100x60.
-            if(dr.x!=0 || dr.y !=0 || dr.z!=1 || dr.w!=1)
+            if(region.x!=0 || region.y !=0 || region.z!=1 || region.w!=1)
             {
-                Vector4 vdr4 = kWidget.drawingDimensions;
+                Vector4 dimensions = widget.drawingDimensions;
 
-                m_line.width = (int)(vdr4.z - vdr4.x);
-                m_line.height = (int)(vdr4.w - vdr4.y);
+                m_line.width = (int)(dimensions.z - dimensions.x);
+                m_line.height = (int)(dimensions.w - dimensions.y);
             }
             else
             {
-                Vector3[] kv3 = kWidget.localCorners;
+                Vector3[] corners = widget.localCorners;
                 
-                m_line.width = (int)(kv3[2]-kv3[0]).x;
-                m_line.height = (int)(kv3[2]-kv3[0]).y;
+                m_line.width = (int)(corners[2]-corners[0]).x;
+                m_line.height = (int)(corners[2]-corners[0]).y;
             }
         }
     }
@@ -353,7 +353,7 @@ public class BaseContentItem : MonoBehaviour
         }
     }
 
-    private Vector2 m_ve2 = Vector2.zero;
+    private Vector2 m_lastScalePosition = Vector2.zero;
     /// <summary>
     /// Shares draging with DragEvent, so ending either gesture clears it for both.
     /// </summary>
@@ -371,25 +371,25 @@ public class BaseContentItem : MonoBehaviour
 
                 // The first update only records the position. Moving away from the screen origin
                 // adds the drag distance to scale. Moving closer adds the change in distance, so
-                // (100,0) to (90,0) adds -10*0.02 = -0.2. m_ve2 is never reset, so a later drag
-                // measures from the last position.
-                if (m_ve2 == Vector2.zero)
+                // (100,0) to (90,0) adds -10*0.02 = -0.2. m_lastScalePosition is never reset, so a
+                // later drag measures from the last position.
+                if (m_lastScalePosition == Vector2.zero)
                 {
-                    m_ve2 = gesture.Position;
+                    m_lastScalePosition = gesture.Position;
                     return;
                 }
-                float tempT = gesture.DeltaMove.magnitude;
+                float scaleDelta = gesture.DeltaMove.magnitude;
                 
-                float v1 = m_ve2.magnitude;
+                float lastDistance = m_lastScalePosition.magnitude;
                 
-                float v2 = gesture.Position.magnitude;
+                float distance = gesture.Position.magnitude;
                 
-                if(v2<=v1)
+                if(distance<=lastDistance)
                 {
-                    tempT = v2 - v1;
+                    scaleDelta = distance - lastDistance;
                 }
-                m_ve2 = gesture.Position;
-                contentTf.localScale += tempT * pinchScaleFactor * Vector3.one;
+                m_lastScalePosition = gesture.Position;
+                contentTf.localScale += scaleDelta * pinchScaleFactor * Vector3.one;
                 LimitScale(contentTf);
             }
         }

@@ -59,15 +59,15 @@ public class BaseIconItem : MonoBehaviour
                 m_texture.MakePixelPerfect();
                 int tmpWidth = 200;
                 int tmpHeight = 200;
-                int per_x = texture.width;
-                int per_y = texture.height;
-                if (per_x > per_y)
+                int textureWidth = texture.width;
+                int textureHeight = texture.height;
+                if (textureWidth > textureHeight)
                 {
-                    tmpHeight = 200 * per_y / per_x;
+                    tmpHeight = 200 * textureHeight / textureWidth;
                 }
                 else
                 {
-                    tmpWidth = 200 * per_x / per_y;
+                    tmpWidth = 200 * textureWidth / textureHeight;
                 }
                 m_texture.width = tmpWidth;
                 m_texture.height = tmpHeight;

@@ -52,7 +52,7 @@ public class MainUI :  MonoBehaviour
     /// One first-use flag per tab; the first click loads that tab's list, later clicks only switch
     /// the current selection.
     /// </summary>
-    private bool bTabBGClick = true;
+    private bool bTabBGFirst = true;
     private bool bTabRoleFirst = true;
     private bool bTabFontFirst = true;
     private bool bTabRobeFirst = true;
@@ -187,9 +187,9 @@ public class MainUI :  MonoBehaviour
         if (m_currentSelectItemListObj == bgContentObj) {
             return;
         }
-        if (bTabBGClick)
+        if (bTabBGFirst)
         {
-            bTabBGClick = false;
+            bTabBGFirst = false;
             // The background tab also selects itself on the first click, while the other tabs only
             // load their data on the first click.
             bgContentObj.InitData();
@@ -348,7 +348,7 @@ public class MainUI :  MonoBehaviour
         menuObj.gameObject.SetActive(false);
         // Saving shows a fading overlay first and captures after one second; sharing captures at
         // once.
-        StartCoroutine(tmpFunc());              
+        StartCoroutine(FlashThenCapture());              
     }
 
     public void OnShareClick()
@@ -392,7 +392,7 @@ public class MainUI :  MonoBehaviour
     /// <summary>
     /// Starts the flash overlay from full opacity, then waits one second before the capture begins.
     /// </summary>
-    IEnumerator tmpFunc()
+    IEnumerator FlashThenCapture()
     {           
             m_screenShotTexture.gameObject.SetActive(true);
             m_screenShotTexture.alpha = 1f;
@@ -460,7 +460,7 @@ public class MainUI :  MonoBehaviour
         // Both paths restore the menu and hide the overlay.
         if (m_isSaveToPhoto)
         {
-            WaitForSec();
+            ShowMenuAfterSave();
         }
         else
         {
@@ -469,7 +469,7 @@ public class MainUI :  MonoBehaviour
         }
     }
 
-    private void WaitForSec()
+    private void ShowMenuAfterSave()
     {
         menuObj.gameObject.SetActive(true);
         m_screenShotTexture.gameObject.SetActive(false);
@@ -508,7 +508,7 @@ public class MainUI :  MonoBehaviour
         if (m_GuideIndex == 0 && !m_moveForward)
             return;
         m_moveEnd = false;
-        UIScrollView tmpView = m_guidePanel.GetComponent<UIScrollView>();
+        UIScrollView scrollView = m_guidePanel.GetComponent<UIScrollView>();
         if (m_moveForward)
             m_GuideIndex++;
         else
@@ -528,19 +528,19 @@ public class MainUI :  MonoBehaviour
         // The target is the page offset plus a constant of 6. Example: index 2 gives x = -2*1280+6
         // = -2554.
         Vector3 pos = new Vector3(-m_GuideIndex * m_guideTextureWidth + 6, 0, 0);
-        if (!tmpView.canMoveHorizontally)
+        if (!scrollView.canMoveHorizontally)
             pos.x = m_guidePanel.cachedTransform.localPosition.x;
-        tmpView = null;
+        scrollView = null;
 
         SpringPanel.Begin(m_guidePanel.cachedGameObject, pos, GuildeMoveStrength);
-        SpringPanel mSpring = m_guidePanel.cachedGameObject.GetComponent<SpringPanel>();
-        if (mSpring != null)
+        SpringPanel spring = m_guidePanel.cachedGameObject.GetComponent<SpringPanel>();
+        if (spring != null)
         {
             // The finish handler is added on every move and removed again in GuideMoveFinished, so
             // it does not pile up.
-            mSpring.onFinished += GuideMoveFinished;
+            spring.onFinished += GuideMoveFinished;
         }
-        mSpring = null;
+        spring = null;
     }
 
     
@@ -551,12 +551,12 @@ public class MainUI :  MonoBehaviour
     private void GuideMoveFinished()
     {
         m_moveEnd = true;
-        SpringPanel mSpring = m_guidePanel.cachedGameObject.GetComponent<SpringPanel>();
-        if (mSpring != null)
+        SpringPanel spring = m_guidePanel.cachedGameObject.GetComponent<SpringPanel>();
+        if (spring != null)
         {
-            mSpring.onFinished -= this.GuideMoveFinished;
+            spring.onFinished -= this.GuideMoveFinished;
         }
-        mSpring = null;
+        spring = null;
         // After the last page the guide is marked as seen and its recognizer, textures and objects
         // are released to free memory.
         if (m_GuideIndex >= m_guideTexture.Length)
