@@ -103,7 +103,7 @@ public class BaseContentItem : MonoBehaviour
 
         if (itemData.itemType == DataNameSpace.ItemType.font)
         {
-            m_scaleBtnObj.gameObject.SetActive(false);
+            m_scaleBtnObj.SetActive(false);
         }
         
         m_itemData = itemData;
@@ -120,8 +120,7 @@ public class BaseContentItem : MonoBehaviour
         //------------------------------------------------------------
         //有黑色背景的，边框不好弄，直接获取UITexture的尺寸就进行
         //------------------------------------------------------------
-        GameObject kobj = contentTexture.gameObject;
-        UIWidget widget = kobj.GetComponent<UIWidget>();
+        UIWidget widget = contentTexture.GetComponent<UIWidget>();
         if(widget!=null)
         {
             //设置区域如果不是默认的话
@@ -261,7 +260,7 @@ public class BaseContentItem : MonoBehaviour
         // item gets drag and collider back every frame.
         if (!Rotating && !Pinching && m_selected)
         {
-            m_dragDropItem.interactable = true; ;
+            m_dragDropItem.interactable = true;
             m_boxCollider.enabled = true;
         }
     }

@@ -73,10 +73,9 @@ public class BaseItemList : MonoBehaviour
     /// </summary>
     protected void AddGridWithTexture(string iconPrefix, DataNameSpace.ItemType itemType, int nItemCount, string numCount = "d3")
     {
-        int count = nItemCount;
         List<DataNameSpace.ItemData> tmpListItemData = new List<DataNameSpace.ItemData>();
         // A count of zero or less builds no items.
-        for (int i = count; i >= 1; --i)
+        for (int i = nItemCount; i >= 1; --i)
         {
             DataNameSpace.ItemData itemData = new DataNameSpace.ItemData();
             itemData.itemID = i;
@@ -90,9 +89,8 @@ public class BaseItemList : MonoBehaviour
 
     protected void AddGrid(string iconPrefix, DataNameSpace.ItemType itemType, int nItemCount, string numCount = "d3")
     {
-        int count = nItemCount;
         List<DataNameSpace.ItemData> tmpListItemData = new List<DataNameSpace.ItemData>();
-        for (int i = 1; i <= count; ++i)
+        for (int i = 1; i <= nItemCount; ++i)
         {
             DataNameSpace.ItemData itemData = new DataNameSpace.ItemData();
             itemData.itemID = i;

@@ -24,11 +24,7 @@ public class CommonSystem
 
     public bool SetIcon(string icon, UISprite target)
     {
-        if (UIIconMgr.Instance().SetIcon(icon, target))
-        {
-            return true;
-        }
-        return false;
+        return UIIconMgr.Instance().SetIcon(icon, target);
     }
 
     public void ItemOnClick(DataNameSpace.ItemData itemData)

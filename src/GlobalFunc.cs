@@ -24,9 +24,7 @@ public class GlobalFunc
 
     public static string GetCaptureAbsoluteDir()
     {
-        string strAbsoluteDir = GlobalFunc.GetStorageRootDir() + "/" + GetCaptureRelativeDir();
-
-        return strAbsoluteDir;
+        return GlobalFunc.GetStorageRootDir() + "/" + GetCaptureRelativeDir();
     }
     public static string GetAppDir()
     {

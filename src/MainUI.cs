@@ -302,7 +302,6 @@ public class MainUI :  MonoBehaviour
     private void SetSelectSP(GameObject parent,BaseItemList baseItemList)
     {
         tabCommonObj.SetActive(true);
-        m_currentSelectItemListObj = null;
         m_currentSelectItemListObj = baseItemList;
         // Each tab switch asks the asset manager to drop assets that are no longer in use.
         GCEvent();
@@ -345,7 +344,7 @@ public class MainUI :  MonoBehaviour
         m_isSaveToPhoto = true;
         CaptureData.ReleaseImage();
         content.HideBtn();
-        menuObj.gameObject.SetActive(false);
+        menuObj.SetActive(false);
         // Saving shows a fading overlay first and captures after one second; sharing captures at
         // once.
         StartCoroutine(FlashThenCapture());              
@@ -356,7 +355,7 @@ public class MainUI :  MonoBehaviour
         m_isSaveToPhoto = false;
         CaptureData.ReleaseImage();
         content.HideBtn();
-        menuObj.gameObject.SetActive(false);
+        menuObj.SetActive(false);
         CaptureData.CaptureImage(StartCaptureFunc, EndCaptureFunc);
     }
 
@@ -464,18 +463,15 @@ public class MainUI :  MonoBehaviour
         }
         else
         {
-            menuObj.gameObject.SetActive(true);           
+            menuObj.SetActive(true);           
             m_screenShotTexture.gameObject.SetActive(false);
         }
     }
 
     private void ShowMenuAfterSave()
     {
-        menuObj.gameObject.SetActive(true);
+        menuObj.SetActive(true);
         m_screenShotTexture.gameObject.SetActive(false);
-        if (m_isSaveToPhoto)
-        {
-        }
     }
 
     public void SwipEvent( SwipeGesture gesture)
@@ -530,7 +526,6 @@ public class MainUI :  MonoBehaviour
         Vector3 pos = new Vector3(-m_GuideIndex * m_guideTextureWidth + 6, 0, 0);
         if (!scrollView.canMoveHorizontally)
             pos.x = m_guidePanel.cachedTransform.localPosition.x;
-        scrollView = null;
 
         SpringPanel.Begin(m_guidePanel.cachedGameObject, pos, GuildeMoveStrength);
         SpringPanel spring = m_guidePanel.cachedGameObject.GetComponent<SpringPanel>();
@@ -540,7 +535,6 @@ public class MainUI :  MonoBehaviour
             // it does not pile up.
             spring.onFinished += GuideMoveFinished;
         }
-        spring = null;
     }
 
     
@@ -556,7 +550,6 @@ public class MainUI :  MonoBehaviour
         {
             spring.onFinished -= this.GuideMoveFinished;
         }
-        spring = null;
         // After the last page the guide is marked as seen and its recognizer, textures and objects
         // are released to free memory.
         if (m_GuideIndex >= m_guideTexture.Length)

@@ -37,10 +37,7 @@ public class UIIconMgr
     /// <param name="fileName"></param>
     private void _InitIconAtlas(string fileName)
     {
-        UIAtlas atlas = null;
-
-        string _fileName = fileName;
-        atlas = (UIAtlas)Resources.Load(_fileName, typeof(UIAtlas));
+        UIAtlas atlas = (UIAtlas)Resources.Load(fileName, typeof(UIAtlas));
 
         // A missing atlas is skipped without error, so its icons are never found.
         if (atlas == null)
@@ -68,7 +65,7 @@ public class UIIconMgr
         {
             foreach (KeyValuePair<string, UIAtlas> kvp in m_dictIconsAtlas)
             {
-                atlas = kvp.Value as UIAtlas;
+                atlas = kvp.Value;
                 if (atlas.GetSprite(spName) != null)
                     break;
                 else
