@@ -140,7 +140,7 @@ public class BaseItemList : MonoBehaviour
         for (int i = 0; i < itemDataList.Count; ++i)
         {
 
-            string key = BuildPath.OtherFolder + itemDataList[i].icon +".assetBundles";
+            string key = BuildPath.OtherFolder + itemDataList[i].icon + BuildPath.extensionName;
             Texture2D texture = AssetsMgr.Instance.GetAsset<Texture2D>(key,true);
             if (texture == null)
             {

@@ -11,6 +11,6 @@ public class BuildPath
     /// </summary>
     public static string PlatformPath = LocalPath + Platform + "/";
     public static string OtherFolder = "res/other/";
-    static readonly string extensionName = ".assetBundles";
+    public static readonly string extensionName = ".assetBundles";
     public static string ConfigFolder = Application.dataPath + "!/assets/";
 }

@@ -31,7 +31,7 @@ public class Content : MonoBehaviour
 
     public void ChangeContent(DataNameSpace.ItemData itemData)
     {
-        string key = BuildPath.OtherFolder + itemData.icon + ".assetBundles";
+        string key = BuildPath.OtherFolder + itemData.icon + BuildPath.extensionName;
         m_loadList[key] = itemData;
         AssetsMgr.Instance.OnCompleteEvent -= OnLoadComplete;
         AssetsMgr.Instance.OnCompleteEvent += OnLoadComplete;
