@@ -279,14 +279,7 @@ public class BaseContentItem : MonoBehaviour
                 // Scale grows evenly, and the clamp tests x: at 1.9 a delta of 10 gives 2.1, which
                 // clamps to 2.0.
                 contentTf.localScale += gesture.Delta * pinchScaleFactor * Vector3.one;
-                if (contentTf.localScale.x >= maxScale)
-                {
-                    contentTf.localScale = maxScale * Vector3.one;
-                }
-                else if (contentTf.localScale.x <= minScale)
-                {
-                    contentTf.localScale = minScale * Vector3.one;
-                }
+                LimitScale(contentTf);
             }
         }
         else
