@@ -457,18 +457,10 @@ public class MainUI :  MonoBehaviour
         }
 
         // Both paths restore the menu and hide the overlay.
-        if (m_isSaveToPhoto)
-        {
-            ShowMenuAfterSave();
-        }
-        else
-        {
-            menuObj.SetActive(true);           
-            m_screenShotTexture.gameObject.SetActive(false);
-        }
+        ShowMenuAfterCapture();
     }
 
-    private void ShowMenuAfterSave()
+    private void ShowMenuAfterCapture()
     {
         menuObj.SetActive(true);
         m_screenShotTexture.gameObject.SetActive(false);
