@@ -142,13 +142,12 @@ public class BaseItemList : MonoBehaviour
 
             string key = BuildPath.OtherFolder + itemDataList[i].icon + BuildPath.extensionName;
             Texture2D texture = AssetsMgr.Instance.GetAsset<Texture2D>(key,true);
+            m_pathList.Add(key, itemDataList[i]);
             if (texture == null)
             {
-                m_pathList.Add(key, itemDataList[i]);
                 AssetsMgr.Instance.LoadAssets(key,false,true);
             }
             else {
-                m_pathList.Add(key, itemDataList[i]);
                 OnLoadComplete(key, null);
             }
         }
