@@ -105,7 +105,7 @@ public class ComponentTests
         mgr.SetAsset("once", once);
         mgr.SetAsset("unused", new Texture2D(2, 2));
         mgr.SetAsset("other", "not a texture");
-        AssetBundle bundle = new WWW(BuildPath.PlatformPath + BuildPath.OtherFolder + "beijingicon001.assetBundles").assetBundle;
+        AssetBundle bundle = new WWW(BuildPath.PlatformPath + Key("beijingicon001")).assetBundle;
         mgr.SetAsset("bundle", bundle);
         mgr.AddTextureUseCount(used);
         mgr.AddTextureUseCount(used);
